@@ -24,11 +24,9 @@ namespace R2API
 
 namespace R2API.Networking
 {
-    [Flags]
     public enum NetworkDestination
     {
-        Clients = 1,
-        Server = 2,
+        Clients,
     }
 
     public static class NetworkingAPI

@@ -38,4 +38,5 @@ void Print(string step)
     }
     AkSoundEngine.Posted.Clear();
     Console.WriteLine("menu: " + string.Join(", ", ModSettingsManager.Options.Select(option => option.Entry.Key + (option.Config.checkIfDisabled?.Invoke() == true ? " (disabled)" : ""))));
+    Console.WriteLine($"Mithrix RTPC: {plugin.MithrixRtpc.value}");
 }

@@ -68,14 +68,18 @@ namespace VoiceActedMithrix
         /// </summary>
         public void Awake()
         {
+            Log.Init(Logger);
             VamBundle = AssetBundle.LoadFromFile(Assembly.GetExecutingAssembly().Location.Replace("VoiceActedMithrix.dll", "vam.bundle"));
             GenerateConfigs();
+            MuteUnmuteMithrix();
             LoadSelectedBanks();
             // Cached so random mode can pick by index without repeating reflection on every line.
             EnumValues = Enum.GetValues(typeof(VoiceChoices));
             VoicePick.SettingChanged += VoicePick_SettingChanged;
             EnableAll.SettingChanged += EnableAll_SettingChanged;
             SpecialWoolieDeath.SettingChanged += SecretWoolie;
+            MithrixMuted.SettingChanged += MithrixVolume_SettingChanged;
+            MithVolume.SettingChanged += MithrixVolume_SettingChanged;
             NetworkingAPI.RegisterMessageType<VoiceActedMithrixNetworkMessage>();
         }
 
@@ -95,6 +99,8 @@ namespace VoiceActedMithrix
             RandomLines = Config.Bind("Misc/Fun", "Enable Random Voices", false, "Makes it so mithrix uses a random voice for every voice line");
             EnableAll = Config.Bind("Misc/Fun", "Enable Every Voice", false, "Probably cursed. Enables every soundbank to play at the same time");
             SpecialWoolieDeath = Config.Bind("Misc/Fun", "Woolie Bm", false, "Enables a special bm line for woolie mithrix. Does nothing if woolie isn't selected");
+            MithrixMuted = Config.Bind("Voice Settings", "Mute Mithrix", false, "Mutes mithrix's voice lines");
+            MithVolume = Config.Bind("Voice Settings", "Mithrix Volume", 100f, "Volume of mithrix's voice lines");
             
             ModSettingsManager.AddOption(new ChoiceOption(VoicePick, new ChoiceConfig()
             {
@@ -115,6 +121,11 @@ namespace VoiceActedMithrix
 
 
 
+        }
+
+        private void MithrixVolume_SettingChanged(object sender, EventArgs e)
+        {
+            MuteUnmuteMithrix();
         }
 
         private void EnableAll_SettingChanged(object sender, EventArgs e)

@@ -54,6 +54,28 @@ namespace VoiceActedMithrix.Tests
         }
 
         [Fact]
+        public void LogWritesThroughThePluginsSource()
+        {
+            var output = new StringWriter();
+            Console.SetOut(output);
+            ExamplePlugin.Log.LogInfo("hello");
+            Assert.Equal("[Info:VoiceActedMithrix] hello", output.ToString().Trim());
+        }
+
+        [Fact]
+        public void MithrixRtpcFollowsTheVolumeAndIsZeroWhileMuted()
+        {
+            Assert.Equal(100f, plugin.MithrixRtpc.value);
+            plugin.MithVolume.Value = 40f;
+            Assert.Equal(40f, plugin.MithrixRtpc.value);
+            plugin.MithrixMuted.Value = true;
+            plugin.MithVolume.Value = 60f;
+            Assert.Equal(0f, plugin.MithrixRtpc.value);
+            plugin.MithrixMuted.Value = false;
+            Assert.Equal(60f, plugin.MithrixRtpc.value);
+        }
+
+        [Fact]
         public void PickingAVoiceSwapsItsBank()
         {
             plugin.VoicePick.Value = Voice.Woolie;
