@@ -73,6 +73,7 @@ namespace VoiceActedMithrix
             GenerateConfigs();
             MuteUnmuteMithrix();
             LoadSelectedBanks();
+            LoadUnloadAllBanks();
             // Cached so random mode can pick by index without repeating reflection on every line.
             EnumValues = Enum.GetValues(typeof(VoiceChoices));
             VoicePick.SettingChanged += VoicePick_SettingChanged;
